@@ -39,9 +39,12 @@ namespace KNmCtartBD.Tests
             };
             this.proceso.OutputDataReceived += (s, e) =>
             {
-                lock (this.lineas)
+                if (e.Data != null)
                 {
-                    this.lineas.Add(e.Data);
+                    lock (this.lineas)
+                    {
+                        this.lineas.Add(e.Data);
+                    }
                 }
             };
             int tAntes = this.Lineas().Length;
