@@ -43,9 +43,10 @@ namespace KNmCtartBD
 
             // A result of 1 is treated as a failed login and raised as a COMException carrying the
             // server's error text. The caught-communication and timeout paths of ProgramLogin
-            // return 0, so they never trigger this throw.
+            // return 0 with 0 as the data; they are failed logins too, so no retry runs on a
+            // channel that is not logged in.
             if (this.ProgramLogin(this.g_data_in, out this.g_data_out,
-                out this.g_Txterror) == 1)
+                out this.g_Txterror) == 1 || this.g_data_out is int)
             {
                 throw new System.Runtime.InteropServices.COMException(this.g_Txterror);
             }
@@ -55,8 +56,9 @@ namespace KNmCtartBD
         {
             this.g_valueA = valueA;
             this.g_valueB = valueB;
-            // Each call builds a new wrapper and replaces the channel. The previous channel is not
-            // closed or disposed here.
+            // Each call builds a new wrapper and replaces the channel. The previous channel is
+            // released first, as Dispose does: closed, or aborted when faulted.
+            this.Dispose();
             KactusDiscovery.ServiceWrapper<IAppServerWcfService> fw = 
                         new KactusDiscovery.ServiceWrapper<IAppServerWcfService>
                             (valueA, valueB);
@@ -407,8 +409,8 @@ namespace KNmCtartBD
             catch (CommunicationException cexTestRed)
             {
                 // On connection loss or timeout this returns 0 instead of throwing, and the error
-                // text goes out through p_txtError. InicializaServer only throws on 1, so it
-                // carries on after such a failure.
+                // text goes out through p_txtError. InicializaServer tells such a failure by the 0
+                // given as the data.
                 p_data_out = 0;
                 p_txtError = cexTestRed.Message;
                 return 0;
@@ -712,14 +714,26 @@ namespace KNmCtartBD
             if (this.com != null)
             {
                 // A faulted WCF channel throws on Close, so it must be aborted instead. Close is
-                // used only for channels that can still shut down gracefully.
+                // used only for channels that can still shut down gracefully; when it fails, as it
+                // does once the server is gone, the channel is aborted too.
                 if (((IClientChannel)this.com).State == CommunicationState.Faulted)
                 {
                     ((IClientChannel)this.com).Abort();
                 }
                 else
                 {
-                    ((IClientChannel)this.com).Close();
+                    try
+                    {
+                        ((IClientChannel)this.com).Close();
+                    }
+                    catch (CommunicationException)
+                    {
+                        ((IClientChannel)this.com).Abort();
+                    }
+                    catch (TimeoutException)
+                    {
+                        ((IClientChannel)this.com).Abort();
+                    }
                 }
             }
         }
