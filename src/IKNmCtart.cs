@@ -11,7 +11,7 @@ namespace KNmCtartBD
     [Guid("F8086317-6493-4DF6-8E24-B971DE274EE5")]
     public interface IKNmCtart
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         
         int ProgramLogin(Object p_data_in, out Object p_data_out, out String p_txtError);
 

@@ -28,8 +28,8 @@ namespace KNmCtartBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         public KNmCtart()
         {
@@ -39,7 +39,7 @@ namespace KNmCtartBD
         {
             // This reuses the endpoint values saved by the last Set_Appserver call. If
             // Set_Appserver was never called, both values are still null.
-            this.Set_Appserver(this.g_valueA, this.g_valueB);
+            this.Set_Appserver(this.g_servidor, this.g_puerto);
 
             // A result of 1 is treated as a failed login and raised as a COMException carrying the
             // server's error text. The caught-communication and timeout paths of ProgramLogin
@@ -52,17 +52,15 @@ namespace KNmCtartBD
             }
         }
 
-        public void Set_Appserver( string valueA, string valueB)
+        public void Set_Appserver( string pStServidor, string pStPuerto)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
+            this.g_servidor = pStServidor;
+            this.g_puerto = pStPuerto;
             // Each call builds a new wrapper and replaces the channel. The previous channel is
             // released first, as Dispose does: closed, or aborted when faulted.
             this.Dispose();
-            KactusDiscovery.ServiceWrapper<IAppServerWcfService> fw = 
-                        new KactusDiscovery.ServiceWrapper<IAppServerWcfService>
-                            (valueA, valueB);
-            this.com = fw.Channel;
+            this.com = new KactusDiscovery.ServiceWrapper<IAppServerWcfService>
+                            (pStServidor, pStPuerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

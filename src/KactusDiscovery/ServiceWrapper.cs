@@ -3,16 +3,16 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Connects to the application server: valueA is its host and valueB its port. Channel is a
-    /// net.tcp channel of the contract T, one session per channel.
+    /// Connects to the application server: pStServidor is its host and pStPuerto its port.
+    /// Channel is a net.tcp channel of the contract T, one session per channel.
     /// </summary>
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pStServidor, string pStPuerto)
         {
             ChannelFactory<T> tFactory = new ChannelFactory<T>(
                 new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/"));
+                new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/"));
             this.Channel = tFactory.CreateChannel();
         }
 
