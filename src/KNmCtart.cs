@@ -148,10 +148,9 @@ namespace KNmCtartBD
                 Params = "";
             }
             object[] tstParams;
-            // DBNull was already replaced by an empty string above, so the DBNull test here never
-            // changes the result. A non-array value, including that empty string, is wrapped as
+            // A non-array value, including the empty string that stands for DBNull, is wrapped as
             // the single element of a new array.
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 tstParams = (object[])Params;
             }
